@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class NextLevelEntry : MonoBehaviour {
+	GameObject main;
+	
+	void Start () {
+		main = GameObject.FindGameObjectWithTag("MAIN");
+	}
+	
+	void OnTriggerEnter(Collider other) {
+    	if(other.transform.root.tag == "Player"){
+			main.GetComponent<GameController>().AllCheckpointsTaked();
+		}
+    }
+}
