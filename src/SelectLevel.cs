@@ -34,5 +34,15 @@ public class SelectLevel : MonoBehaviour {
 	}
 	
 	void CheckBtnForLocking(){
+		int lastOpenLevel = PlayerPrefs.GetInt("LastOpenLevel", 0);
+		string md5 = PlayerPrefs.GetString("LastOpenLevelVer", null);
+		if(!md5.Equals(Utilities.Md5Sum(lastOpenLevel.ToString(), 1))){
+			lastOpenLevel = 0;
+		}
+		
+		for(int i = 0; i < level.Length; i++){
+			level[i].btn.SetActive(i <= lastOpenLevel);
+			level[i].locker.SetActive(i > lastOpenLevel);
+		}
 	}
 }

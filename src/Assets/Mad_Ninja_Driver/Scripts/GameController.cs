@@ -113,6 +113,8 @@ public class GameController : MonoBehaviour {
 		UnpauseTime();
 		isPause = false;
 		gameOver = false;
+		guiCtrl.Pause(false);
+		guiCtrl.loseGui.SetActive(false);
 		
 		ResetPlayer();
 		

@@ -50,7 +50,11 @@ public class MainMenuController : MonoBehaviour {
 	}
 	
 	public void OnBtnExit(){
-		Application.Quit();
+		if(AdsManager.Instance){
+			AdsManager.Instance.ShowAds(Location.Quit);
+		}else{
+			Application.Quit();
+		}
 	}
 	
 	public void OnBtnVk(){
