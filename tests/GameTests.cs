@@ -42,10 +42,6 @@ public class GameTests {
 		return GameObject.Find(name) != null;
 	}
 
-	static GameObject Find (string name) {
-		return GameObject.Find(name);
-	}
-
 	// The game scene at a saved level, with its controls chosen
 	static void Play (int level) {
 		Start("Game");
@@ -62,7 +58,7 @@ public class GameTests {
 	public void LogoFadesInThenOutThenTheMenuLoads () {
 		Start("Logo");
 		UnityHost.Frame();
-		Image logo = Find("Logo").GetComponent<Image>();
+		Image logo = GameObject.Find("Logo").GetComponent<Image>();
 		Assert.True(logo.color.a < 255);
 		Do("wait 1");
 		Assert.Equal(255, logo.color.a);
@@ -197,7 +193,7 @@ public class GameTests {
 	public void ChosenLevelIsSavedAndPlayed () {
 		Start("SelectLevel");
 		UnityHost.Frame();
-		Find("SelectLevel").SendMessage("OnBtnLevel", 2);
+		GameObject.Find("SelectLevel").SendMessage("OnBtnLevel", 2);
 		Assert.True(Shows("Loading"));
 		Assert.False(Shows("Buttons"));
 		UnityHost.Frame();
@@ -231,7 +227,7 @@ public class GameTests {
 		Start("Game");
 		PlayerPrefs.SetInt("ControlType", 2);
 		UnityHost.Frame();
-		Assert.True(Find("SelectControl OnSelectControls 2").GetComponent<Toggle>().isOn);
+		Assert.True(GameObject.Find("SelectControl OnSelectControls 2").GetComponent<Toggle>().isOn);
 		Do("SelectControl OnSelectControls 1", "wait 0.4");
 		Assert.Equal(1, PlayerPrefs.GetInt("ControlType"));
 		Assert.True(Shows("SelectControl"));
@@ -241,7 +237,7 @@ public class GameTests {
 		Start("Game");
 		PlayerPrefs.SetInt("ControlType", 7);
 		UnityHost.Frame();
-		Assert.True(Find("SelectControl OnSelectControls 0").GetComponent<Toggle>().isOn);
+		Assert.True(GameObject.Find("SelectControl OnSelectControls 0").GetComponent<Toggle>().isOn);
 	}
 
 	[Fact]
@@ -249,8 +245,8 @@ public class GameTests {
 		Play(2);
 		Assert.True(Shows("Level 3"));
 		Assert.False(Shows("Level 1"));
-		Assert.Equal("0 / 2", Find("Checkpoints").GetComponent<Text>().text);
-		Assert.Equal(Find("StartPoint").transform.position, Find("Player").transform.position);
+		Assert.Equal("0 / 2", GameObject.Find("Checkpoints").GetComponent<Text>().text);
+		Assert.Equal(GameObject.Find("StartPoint").transform.position, GameObject.Find("Player").transform.position);
 		Assert.True(Shows("Cargo"));
 		Start("Game");
 		PlayerPrefs.SetInt("CurrentLevel", 2);
@@ -285,14 +281,14 @@ public class GameTests {
 	[Fact]
 	public void CheckpointCountsOnceAndLoadGoesBackToIt () {
 		Play(0);
-		GameObject checkpoint = Find("Checkpoint1");
+		GameObject checkpoint = GameObject.Find("Checkpoint1");
 		Do("Checkpoint1 OnTriggerEnter Player");
-		checkpoint.SendMessage("OnTriggerEnter", Find("Player").GetComponent<Collider>());
-		Assert.Equal("1 / 2", Find("Checkpoints").GetComponent<Text>().text);
-		Transform cargo = Find("Cargo").transform;
+		checkpoint.SendMessage("OnTriggerEnter", GameObject.Find("Player").GetComponent<Collider>());
+		Assert.Equal("1 / 2", GameObject.Find("Checkpoints").GetComponent<Text>().text);
+		Transform cargo = GameObject.Find("Cargo").transform;
 		cargo.localPosition = Vector3.zero;
 		Do("Fall OnTriggerEnter Player", "wait 1", "MAIN OnBtnLoad");
-		Assert.Equal(checkpoint.transform.position, Find("Player").transform.position);
+		Assert.Equal(checkpoint.transform.position, GameObject.Find("Player").transform.position);
 		Assert.Equal(new Vector3(0f, 1f, -2f), cargo.localPosition);
 		Assert.False(Shows("Lose"));
 		Assert.True(Shows("MAIN OnBtnPause"));
@@ -311,10 +307,10 @@ public class GameTests {
 		Do("Fall OnTriggerEnter Player", "wait 0.9");
 		Assert.False(Shows("Lose"));
 		Do("wait 0.2");
-		Assert.Equal("You Falled Down", Find("LoseMessage").GetComponent<Text>().text);
+		Assert.Equal("You Falled Down", GameObject.Find("LoseMessage").GetComponent<Text>().text);
 		Assert.True(Time.timeScale < 0.001f);
 		Do("MAIN OnBtnLoad", "CargoZone OnTriggerExit Cargo", "wait 1.1");
-		Assert.Equal("You Lost a Cargo", Find("LoseMessage").GetComponent<Text>().text);
+		Assert.Equal("You Lost a Cargo", GameObject.Find("LoseMessage").GetComponent<Text>().text);
 	}
 
 	[Fact]
@@ -334,7 +330,7 @@ public class GameTests {
 		Do("MAIN OnBtnNextLevel");
 		Assert.True(Shows("Level 2"));
 		Assert.False(Shows("Win"));
-		AudioSource music = Find("MAIN").GetComponent<AudioSource>();
+		AudioSource music = GameObject.Find("MAIN").GetComponent<AudioSource>();
 		Assert.True(music.clip.name == "Level 2 Music" && music.isPlaying);
 		Play(4);
 		Win();
@@ -346,13 +342,13 @@ public class GameTests {
 	public void MusicButtonMutesAndTheChoiceHolds () {
 		Play(0);
 		Do("MAIN OnBtnMusic");
-		Assert.False(Find("MAIN").GetComponent<AudioSource>().isPlaying);
-		Assert.Equal("Music On", Find("MAIN").GetComponent<GuiController>().muteBtnTxt.text);
+		Assert.False(GameObject.Find("MAIN").GetComponent<AudioSource>().isPlaying);
+		Assert.Equal("Music On", GameObject.Find("MAIN").GetComponent<GuiController>().muteBtnTxt.text);
 		Go("Game");
-		Assert.False(Find("MAIN").GetComponent<AudioSource>().isPlaying);
+		Assert.False(GameObject.Find("MAIN").GetComponent<AudioSource>().isPlaying);
 		Do("MAIN OnBtnMusic");
-		Assert.True(Find("MAIN").GetComponent<AudioSource>().isPlaying);
-		Assert.Equal("Music Off", Find("MAIN").GetComponent<GuiController>().muteBtnTxt.text);
+		Assert.True(GameObject.Find("MAIN").GetComponent<AudioSource>().isPlaying);
+		Assert.Equal("Music Off", GameObject.Find("MAIN").GetComponent<GuiController>().muteBtnTxt.text);
 	}
 
 	[Fact]
