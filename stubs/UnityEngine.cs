@@ -178,11 +178,16 @@ namespace UnityEngine {
 		public AudioClip clip;
 		public bool isPlaying;
 
+		// Nothing sounds: each start and stop prints one line
 		public void Play () {
 			isPlaying = true;
+			Console.WriteLine("AudioSource plays " + clip.name);
 		}
 
 		public void Stop () {
+			if(isPlaying){
+				Console.WriteLine("AudioSource stops");
+			}
 			isPlaying = false;
 		}
 	}

@@ -349,6 +349,10 @@ public class GameTests {
 		Do("MAIN OnBtnMusic");
 		Assert.True(GameObject.Find("MAIN").GetComponent<AudioSource>().isPlaying);
 		Assert.Equal("Music Off", GameObject.Find("MAIN").GetComponent<GuiController>().muteBtnTxt.text);
+		Do("MAIN OnBtnMusic");
+		Win();
+		Do("MAIN OnBtnNextLevel");
+		Assert.False(GameObject.Find("MAIN").GetComponent<AudioSource>().isPlaying);
 	}
 
 	[Fact]

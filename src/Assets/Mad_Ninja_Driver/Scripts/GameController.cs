@@ -135,7 +135,9 @@ public class GameController : MonoBehaviour {
 		
 		musicPlayer.Stop();
 		musicPlayer.audio.clip = music[curLevel];
-		musicPlayer.Play();		
+		if(!isMute){
+			musicPlayer.Play();
+		}
 	}
 	
 	void ResetPlayer(){
