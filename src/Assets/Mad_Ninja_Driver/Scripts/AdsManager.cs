@@ -220,8 +220,7 @@ public class AdsManager : MonoBehaviour {
 	}
 	
 	public bool ShowAdsReward(){
-		bool res = false;
-		return res;
+		return false;
 	}
 	
 	private  void RewardUser() {

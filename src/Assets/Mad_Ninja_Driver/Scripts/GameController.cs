@@ -162,9 +162,7 @@ public class GameController : MonoBehaviour {
 	
 	public void OnBtnMusic(){
 		isMute = !isMute;
-		int temp = isMute ? 1 : 0;
-		
-		PlayerPrefs.SetInt("Mute", temp);
+		PlayerPrefs.SetInt("Mute", isMute ? 1 : 0);
 		
 		if(isMute){
 			musicPlayer.Stop();
@@ -178,8 +176,7 @@ public class GameController : MonoBehaviour {
 	void LoadVolume(){
 		musicPlayer.audio.clip = music[curLevel];
 		
-		int temp = PlayerPrefs.GetInt("Mute", 0);
-		isMute = temp == 1 ? true : false;			
+		isMute = PlayerPrefs.GetInt("Mute", 0) == 1;
 		if(isMute){
 			musicPlayer.Stop();
 		}else{
@@ -268,8 +265,7 @@ public class GameController : MonoBehaviour {
 		
 		levels[levelNum].SetActive(true);
 		
-		GameObject[] temp = GameObject.FindGameObjectsWithTag("Checkpoint");
-		allCheckpoints = temp.Length;
+		allCheckpoints = GameObject.FindGameObjectsWithTag("Checkpoint").Length;
 		checkpoints = 0;
 		guiCtrl.cpCounter.text = checkpoints + " / " + allCheckpoints;
 		
