@@ -35,8 +35,8 @@ public class SelectLevel : MonoBehaviour {
 	
 	void CheckBtnForLocking(){
 		int lastOpenLevel = PlayerPrefs.GetInt("LastOpenLevel", 0);
-		string md5 = PlayerPrefs.GetString("LastOpenLevelVer", null);
-		if(!md5.Equals(Utilities.Md5Sum(lastOpenLevel.ToString(), 1))){
+		string savedMd5 = PlayerPrefs.GetString("LastOpenLevelVer", null);
+		if(!savedMd5.Equals(Utilities.Md5Sum(lastOpenLevel.ToString(), 1))){
 			lastOpenLevel = 0;
 		}
 		

@@ -36,9 +36,9 @@ public class GameController : MonoBehaviour {
 	
 	int GetCurrentLevelNum(){
 		int result = PlayerPrefs.GetInt("CurrentLevel", 0);		
-		string temp = PlayerPrefs.GetString("CurrentLevelVer", null);
+		string savedMd5 = PlayerPrefs.GetString("CurrentLevelVer", null);
 		string md5 = Utilities.Md5Sum(result.ToString(), 0);
-		if(!temp.Equals(md5) || result >= levels.Length){
+		if(!savedMd5.Equals(md5) || result >= levels.Length){
 			result = 0;	
 			PlayerPrefs.SetInt("CurrentLevel", result);
 			PlayerPrefs.SetString("CurrentLevelVer", Utilities.Md5Sum(result.ToString(), 0));			
@@ -272,25 +272,25 @@ public class GameController : MonoBehaviour {
 	}
 	
 	void PositioningCar(){
-		Transform temp = GameObject.FindGameObjectWithTag("StartPoint").transform;
-		savePointPos = temp.position;
-		savePointRot = temp.rotation;
+		Transform startPoint = GameObject.FindGameObjectWithTag("StartPoint").transform;
+		savePointPos = startPoint.position;
+		savePointRot = startPoint.rotation;
 
 		player.position = savePointPos;
 		player.rotation = savePointRot;
 	}
 
 	void SaveLastOpenLevel(){
-		int temp = PlayerPrefs.GetInt("LastOpenLevel", 0);
-		string temp1 = PlayerPrefs.GetString("LastOpenLevelVer", null);
-		string md5 = Utilities.Md5Sum(temp.ToString(), 1);
-		if(!temp1.Equals(md5)){
-			temp = 0;	
-			PlayerPrefs.SetInt("LastOpenLevel", temp);
-			PlayerPrefs.SetString("LastOpenLevelVer", Utilities.Md5Sum(temp.ToString(), 1));			
+		int lastOpenLevel = PlayerPrefs.GetInt("LastOpenLevel", 0);
+		string savedMd5 = PlayerPrefs.GetString("LastOpenLevelVer", null);
+		string md5 = Utilities.Md5Sum(lastOpenLevel.ToString(), 1);
+		if(!savedMd5.Equals(md5)){
+			lastOpenLevel = 0;	
+			PlayerPrefs.SetInt("LastOpenLevel", lastOpenLevel);
+			PlayerPrefs.SetString("LastOpenLevelVer", Utilities.Md5Sum(lastOpenLevel.ToString(), 1));			
 		}
 		
-		if(temp < curLevel + 1){
+		if(lastOpenLevel < curLevel + 1){
 			PlayerPrefs.SetInt("LastOpenLevel", curLevel + 1);
 			PlayerPrefs.SetString("LastOpenLevelVer", Utilities.Md5Sum((curLevel + 1).ToString(), 1));
 		}
