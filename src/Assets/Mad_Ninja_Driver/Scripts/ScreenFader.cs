@@ -7,13 +7,13 @@ public class ScreenFader : MonoBehaviour {
 	public string nextLevelName;
 	
 	Image image;
-	Color32 colorWhite = new Color32(255, 255, 255, 0);
-	Color32 colorBlack = new Color32(255, 255, 255, 255);
+	Color32 colorClear = new Color32(255, 255, 255, 0);
+	Color32 colorOpaque = new Color32(255, 255, 255, 255);
 	bool up = true;
 	
 	void Awake() {
 		image = GetComponent<Image> ();
-		image.color = colorWhite;		
+		image.color = colorClear;		
 		Invoke("ShowLogo", showLogoDelay);
 	}
 	
@@ -23,9 +23,9 @@ public class ScreenFader : MonoBehaviour {
 
 	void Update () {
 		if(up){
-			image.color = Color32.Lerp(image.color, colorBlack, fadeSpeed * Time.time);
+			image.color = Color32.Lerp(image.color, colorOpaque, fadeSpeed * Time.time);
 		}else{
-			image.color = Color32.Lerp(image.color, colorWhite, fadeSpeed * Time.time);
+			image.color = Color32.Lerp(image.color, colorClear, fadeSpeed * Time.time);
 			if(image.color.a <= 0.01f && nextLevelName != null && !nextLevelName.Equals(string.Empty)){
 				Application.LoadLevel(nextLevelName);
 			}
