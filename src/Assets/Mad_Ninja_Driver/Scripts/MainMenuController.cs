@@ -42,7 +42,7 @@ public class MainMenuController : MonoBehaviour {
 	}
 	
 	public void OnBtnRate(){
-		if(bundleIdentifier != string.Empty && !bundleIdentifier.Equals(string.Empty)){
+		if(!bundleIdentifier.Equals(string.Empty)){
 			Application.OpenURL("https://play.google.com/store/apps/details?id=" + bundleIdentifier);	
 		}else{
 			Debug.Log("Google Play Game Link not defined");
@@ -58,7 +58,7 @@ public class MainMenuController : MonoBehaviour {
 	}
 	
 	public void OnBtnVk(){
-		if(vkLink != string.Empty && !vkLink.Equals(string.Empty)){
+		if(!vkLink.Equals(string.Empty)){
 			Application.OpenURL(vkLink);
 		}else{
 			Debug.Log("Social Group Link not defined");
@@ -66,7 +66,7 @@ public class MainMenuController : MonoBehaviour {
 	}
 	
 	public void OnBtnFb(){
-		if(fbLink != string.Empty && !fbLink.Equals(string.Empty)){
+		if(!fbLink.Equals(string.Empty)){
 			Application.OpenURL(fbLink);
 		}else{
 			Debug.Log("Social Group Link not defined");
