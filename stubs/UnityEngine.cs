@@ -185,7 +185,7 @@ namespace UnityEngine {
 		}
 
 		public void Stop () {
-			if(isPlaying){
+			if (isPlaying) {
 				Console.WriteLine("AudioSource stops");
 			}
 			isPlaying = false;
